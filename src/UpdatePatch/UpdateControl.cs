@@ -7,7 +7,7 @@ using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.GZip;
 using ICSharpCode.SharpZipLib.Tar;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Core;
 using System.Xml;
 
 namespace UpdatePatch
@@ -227,6 +227,7 @@ namespace UpdatePatch
                 {
                     string soucePath = System.IO.Path.Combine(Utilities.PatchDataPath, item.Item);
                     string destPath = item.DestinationPath;
+                    ExecuteAction(soucePath, destPath, item, ActionTypeEnum.Before);
                     // Server and deployserver items have their own copy routines. Every other item
                     // is copied straight from its patch folder into its destination folder.
                     if (item.Item.ToLower().Equals("server"))
@@ -300,6 +301,11 @@ namespace UpdatePatch
                             this.Invoke(_displayCopyMessage, string.Format(Language.GetString("UpdateControl_Coping") + "{0}...", file.Replace(soucePath, "")), currentCopyCount, FilesArray.Length);
                         }
                         item.IsUpdateSuccess = true;
+                    }
+                    ExecuteAction(soucePath, destPath, item, ActionTypeEnum.After);
+                    if (ItemArray.Contains(item.Item.ToLower()))
+                    {
+                        WriteVersion(Utilities.GetVersionFile(item.Item, destPath, destVersion), this._patchInfo);
                     }
                 }
                 catch (Exception ex)

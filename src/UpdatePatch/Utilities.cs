@@ -470,7 +470,7 @@ namespace UpdatePatch
         /// </summary>
         /// <param name="sender">Sender.</param>
         /// <param name="e">Param ProgressEventArgs.</param>
-        private static void ProgressHandler1(object sender, ProgressEventArgs e)
+        private static void ProgressHandler1(object sender, ICSharpCode.SharpZipLib.Core.ProgressEventArgs e)
         {
             // Pumps the message loop during extraction so the window stays responsive on the UI
             // thread.

@@ -11,7 +11,6 @@ using System.Threading;
 using System.Drawing;
 using System.Xml.Linq;
 using System.ServiceModel;
-using PatchPackage.Configuration;
 using System.Text;
 
 namespace UpdatePatch
@@ -285,8 +284,8 @@ namespace UpdatePatch
                 {
                     // The online-update flag is false here. ValidItem checks the folder exists
                     // and, for the listed items, that Version.xml names the same product as the
-                    // patch.
-                    if (ValidItem(item.UpdateItem, item.DestPath.Text, this._patchInfo, false, this.Utilities.PatchFile, Utilities.PatchDataPath,out error))
+                    // patch and passes the version rule of the patch type.
+                    if (ValidItem(item.UpdateItem, item.DestPath.Text, this._patchInfo, false, Utilities.PatchFile, Utilities.PatchDataPath,out error))
                     {
                         //正确
                         item.CheckPicture.Image = global::UpdatePatch.Properties.Resources.check;
@@ -314,6 +313,12 @@ namespace UpdatePatch
                 this.programInfoContainerButton.Visible = false;
                 this.programInfoContainerButton.Enabled = false;
 
+            }
+            else
+            {
+                // A failed check offers the repair of the ProgramInfoContainer files.
+                this.programInfoContainerButton.Visible = true;
+                this.programInfoContainerButton.Enabled = true;
             }
         }
 
@@ -417,15 +422,15 @@ namespace UpdatePatch
 
                 if (smallPatchAdviseItems.Contains(item.ToLower()))
                 {
-                    string versionXml = this.Utilities.GetVersionFile(item, destPath, v);
+                    string versionXml = Utilities.GetVersionFile(item, destPath, v);
                     if (File.Exists(versionXml))
                     {
-                        VersionEntity ve = this.Utilities.GetVersion(versionXml, pe.TypeKey, pe.SysResourceId);
+                        VersionEntity ve = Utilities.GetVersion(versionXml, pe.TypeKey, pe.SysResourceId);
                         if (ve.AdviseVersion != null)
                         {
                             if (ve.AdviseVersion.CompareTo(new Version(pe.PatchVersion)) > 0)
                             {
-                                adviseText = this.Utilities.GetLanguageString(ve.AdviseInfo, Thread.CurrentThread.CurrentUICulture.ThreeLetterWindowsLanguageName);
+                                adviseText = Utilities.GetLanguageString(ve.AdviseInfo, Thread.CurrentThread.CurrentUICulture.ThreeLetterWindowsLanguageName);
                                 adviseText = string.Format("建议您升级到版本{0}，{1}。", ve.AdviseVersion, adviseText);
                                 isValid = true;
                             }
@@ -468,15 +473,15 @@ namespace UpdatePatch
 
                 if (smallPatchAdviseItems.Contains(item.ToLower()))
                 {
-                    string versionXml = this.Utilities.GetVersionFile(item, destPath, v);
+                    string versionXml = Utilities.GetVersionFile(item, destPath, v);
                     if (File.Exists(versionXml))
                     {
-                        VersionEntity ve = this.Utilities.GetVersion(versionXml, pe.TypeKey, pe.SysResourceId);
+                        VersionEntity ve = Utilities.GetVersion(versionXml, pe.TypeKey, pe.SysResourceId);
                         if (ve.Version != null)
                         {
                             if (new Version(pe.AdviseVersion).CompareTo(ve.Version) > 0)
                             {
-                                adviseText = this.Utilities.GetLanguageString(pe.AdviseInfo, Thread.CurrentThread.CurrentUICulture.ThreeLetterWindowsLanguageName);
+                                adviseText = Utilities.GetLanguageString(pe.AdviseInfo, Thread.CurrentThread.CurrentUICulture.ThreeLetterWindowsLanguageName);
                                 adviseText = string.Format("建议您升级到版本{0}，{1}。", pe.AdviseVersion, adviseText);
                                 isValid = true;
                             }
@@ -519,9 +524,8 @@ namespace UpdatePatch
                 VersionEntity live = null;
                 if (File.Exists(versionFile))
                 {
-                    // Read without a type key or resource id, so only the product and version
-                    // fields are needed here.
-                    live = Utilities.GetVersion(versionFile, null, null);
+                    // Read with the patch's type key and resource id, which CheckVersion compares.
+                    live = Utilities.GetVersion(versionFile, pe.TypeKey, pe.SysResourceId);
                 }
 
                 if (live == null)
@@ -533,6 +537,10 @@ namespace UpdatePatch
                 {
                     isValidItem = false;
                     error = string.Format(Language.GetString("VersionCheckControl_ProductNotEquals"), pe.Product, live.Product);
+                }
+                else if (!pe.NoVersionCheck && !CheckVersion(live, item, pe.PatchType, out error, pe.IsAccumulatedPerMonth, pe.BaseVersion, pe.PatchVersion, pe.TypeKey))
+                {
+                    isValidItem = false;
                 }
 
             }
