@@ -357,7 +357,8 @@ namespace UpdatePatch
 
         /// <summary>
         /// Files under the patch's Application folder are redirected into the application server
-        /// folder returned by Utilities.GetLasterApplicationServerDir.
+        /// folder returned by Utilities.GetLasterApplicationServerDir, or into the plain Application
+        /// folder when it returns none; the rest keep their place under the target folder.
         /// </summary>
         private void UpdateServer20(string soucePath, string destPath, PatchItem item)
         {
@@ -367,7 +368,11 @@ namespace UpdatePatch
             string destVerFile = string.Empty;
             // 新版服务文件升级预处理
             // 取出目标服务器的版本
-            appPath = Utilities.GetLasterApplicationServerDir(destPath);
+            string lasterAppPath = Utilities.GetLasterApplicationServerDir(destPath);
+            if (!string.IsNullOrEmpty(lasterAppPath))
+            {
+                appPath = lasterAppPath;
+            }
             destVerFile = Utilities.GetVersionFile(item.Item, item.DestinationPath, new Version(this._patchInfo.BaseVersion));
             // 复制文件
             this.Invoke(_displayItemMessage, item.Item);
@@ -384,8 +389,8 @@ namespace UpdatePatch
                 }
 
                 currentCopyCount++;
-                string destFile = file.Replace(soucePath, appPath);
-                destFile = file.Replace(Path.Combine(soucePath, "Application"), appPath);
+                string destFile = file.Replace(Path.Combine(soucePath, "Application"), appPath);
+                destFile = destFile.Replace(soucePath, destPath);
 
                 if (IsProgramInfoContainer(file))
                 {
@@ -1018,10 +1023,13 @@ namespace UpdatePatch
             // Every entry is extracted, overwriting files that are already there, with the
             // archive's file times restored.
             fastZip.ExtractZip(Utilities.PatchFile, Utilities.PatchDataPath, FastZip.Overwrite.Always, null, "", "", true);
-            isSuccessful = true;
-            // The archive is deleted only after a successful ExtractZip, so an exception leaves it
-            // in place.
-            File.Delete(Utilities.PatchFile);
+            isSuccessful = !this.IsStop && _zipException == null;
+            // The archive is deleted only after an ExtractZip that neither threw nor was stopped by
+            // a cancel or a failed file, so an unfinished extraction leaves it in place.
+            if (isSuccessful)
+            {
+                File.Delete(Utilities.PatchFile);
+            }
             return isSuccessful;
         }
 

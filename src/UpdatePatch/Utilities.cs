@@ -405,6 +405,7 @@ namespace UpdatePatch
             FastZip fastZip = new FastZip(events);
             fastZip.CreateEmptyDirectories = true;
             fastZip.ExtractZip(zipFile, targetDir, FastZip.Overwrite.Always, null, null, folderFilter, true);
+            zipObject.Close();
             result = true;
             return result;
         }
@@ -925,6 +926,7 @@ namespace UpdatePatch
                 process.WaitForExit();
             }
 
+            process.Dispose();
             return result;
         }
 
@@ -1013,6 +1015,9 @@ namespace UpdatePatch
                                 }
                             }
                         }
+
+                        collection.Dispose();
+                        searcher.Dispose();
 
                         if (!isWindows)
                         {
@@ -1208,9 +1213,11 @@ namespace UpdatePatch
             {
                 // Writing under HKLM\Software needs administrator rights; failures are silently
                 // ignored.
-                RegistryKey registryCurrentKey = Registry.LocalMachine.OpenSubKey("Software", true);
-                registryCurrentKey = registryCurrentKey.CreateSubKey(@"ZenteLix\E10Update");
-                registryCurrentKey.SetValue(name, value);
+                using (RegistryKey softwareKey = Registry.LocalMachine.OpenSubKey("Software", true))
+                using (RegistryKey registryCurrentKey = softwareKey.CreateSubKey(@"ZenteLix\E10Update"))
+                {
+                    registryCurrentKey.SetValue(name, value);
+                }
             }
             catch
             {
@@ -1230,12 +1237,12 @@ namespace UpdatePatch
             // empty string.
             if (System.Globalization.CultureInfo.CurrentUICulture.ToString().ToLower() == "zh-cn")
             {
-                rm = new ResourceManager("Resources.resx", Assembly.GetExecutingAssembly());
+                rm = new ResourceManager("UpdatePatch.Properties.Resources", Assembly.GetExecutingAssembly());
                 resxValue = rm.GetString(resxId);
             }
             else if (System.Globalization.CultureInfo.CurrentUICulture.ToString().ToLower() == "zh-tw")
             {
-                rm = new ResourceManager("Resources.resx", Assembly.GetExecutingAssembly());
+                rm = new ResourceManager("UpdatePatch.Properties.Resources.zhCHT", Assembly.GetExecutingAssembly());
                 resxValue = rm.GetString(resxId);
             }
 
@@ -1538,9 +1545,9 @@ namespace UpdatePatch
                 System.Collections.CaseInsensitiveHashCodeProvider.Default,
                 System.Collections.CaseInsensitiveComparer.Default);
 
-                // A text such as "///VALUE/zh-CN/..." splits into empty leading parts, so the
-                // first pairs have empty keys. Pairing starts at index 0.
-                string[] arr = text.Split('/');
+                // The leading slashes of a text such as "///VALUE/zh-CN/..." are dropped, so
+                // pairing starts at the first tag.
+                string[] arr = text.TrimStart('/').Split('/');
                 for (int i = 0; i < arr.Length; i++)
                 {
                     // Parts are taken in pairs, key then value. An odd number of parts makes arr[i

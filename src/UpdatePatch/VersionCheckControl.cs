@@ -1006,10 +1006,11 @@ namespace UpdatePatch
                         programInfoNode.ParentNode.RemoveChild(programInfoNode);
                     }
 
-                    // Both files are written only after all entries are moved. A failure partway
-                    // through leaves neither file changed on disk.
-                    programInfoContainer.Save(f);
+                    // Both files are written only after all entries are moved, the Y file first, so
+                    // a failed write loses no entry: at worst one stands in both files until the
+                    // repair runs again.
                     userProgramInfo.Save(userProgramInfoPath);
+                    programInfoContainer.Save(f);
 
                     //多语言
                     chtProgramInfoPath = Path.Combine(Path.GetDirectoryName(f), "zh-CHT\\ProgramInfoContainer.CHT.dcxml");
@@ -1068,8 +1069,8 @@ namespace UpdatePatch
                                 programInfoNode.ParentNode.RemoveChild(programInfoNode);
                             }
 
-                            chtProgramInfo.Save(chtProgramInfoPath);
                             userChtProgramInfo.Save(userChtProgramInfoPath);
+                            chtProgramInfo.Save(chtProgramInfoPath);
                         }
 
                     }

@@ -1,6 +1,8 @@
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace UpdatePatch.Tests
@@ -29,6 +31,25 @@ namespace UpdatePatch.Tests
             File.WriteAllBytes(exe, new byte[] { 1, 2, 3, 4, 16, 0, 0, 0 });
 
             Assert.False(Utilities.PickupPatchZip(exe, Path.GetTempFileName()));
+        }
+
+        [Fact]
+        public void LanguageTextsAreFoundForTheirCulture()
+        {
+            Assert.Equal("advice", Utilities.GetLanguageString("///CHS/建议/ENU/advice", "enu"));
+
+            CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh-CN");
+                Assert.Equal("选择更新项目", Utilities.GetMuitLanguage("SelectUpdateItem"));
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh-TW");
+                Assert.Equal("選擇更新項目", Utilities.GetMuitLanguage("SelectUpdateItem"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+            }
         }
 
         [Fact]

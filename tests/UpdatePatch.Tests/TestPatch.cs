@@ -55,15 +55,20 @@ namespace UpdatePatch.Tests
         }
 
         /// <summary>
-        /// A patch folder with the given Patch.XML, a licence file, one Client file and a source tree.
+        /// A patch folder with the given Patch.XML, a licence file, one Client file, a source tree
+        /// and the given files, each holding "patched".
         /// </summary>
-        internal static string MakeExe(string patchXml)
+        internal static string MakeExe(string patchXml, params string[] files)
         {
             string folder = NewFolder();
             Write(folder, "Patch.XML", patchXml);
             Write(folder, "@System/license.xml", "<ProgramInfo><FeatureCode>F1</FeatureCode><SoftwareId>S1</SoftwareId><Count>1</Count></ProgramInfo>");
             Write(folder, "Client/bin/a.txt", "patched");
             Write(folder, "@system/SourceCode/sub/b.cs", "source");
+            foreach (string file in files)
+            {
+                Write(folder, file, "patched");
+            }
             string exe = Path.Combine(BinDir, "Patch-" + Path.GetRandomFileName() + ".exe");
             PatchPacker.Program.Pack(Path.Combine(BinDir, "UpdatePatch.exe"), folder, exe);
             return exe;
@@ -73,10 +78,10 @@ namespace UpdatePatch.Tests
         /// The start of Program.Main for a patch exe: pick up the zip, extract Patch.XML and
         /// license.xml, read the patch.
         /// </summary>
-        internal static PatchEntity Open(string patchXml)
+        internal static PatchEntity Open(string patchXml, params string[] files)
         {
             Utilities.CreateTempDirectior();
-            Assert.True(Utilities.PickupPatchZip(MakeExe(patchXml), Utilities.PatchFile));
+            Assert.True(Utilities.PickupPatchZip(MakeExe(patchXml, files), Utilities.PatchFile));
             Utilities.ExtractPatchXML();
             Utilities.ExtractFile(Utilities.PatchFile, Utilities.PatchDataPath, "license.xml");
             Utilities.PatchInfo = Utilities.ReadConfig(Path.Combine(Utilities.PatchDataPath, "Patch.XML"));
@@ -85,12 +90,13 @@ namespace UpdatePatch.Tests
         }
 
         /// <summary>
-        /// A target folder whose Version.xml holds the given version of the E10 product.
+        /// A target folder whose Version.xml (by default in the folder itself) holds the given
+        /// version of the E10 product.
         /// </summary>
-        internal static string Target(string version)
+        internal static string Target(string version, string versionFile = "Version.xml")
         {
             string dir = NewFolder();
-            Write(dir, "Version.xml", "<VersionObject><Version>" + version + "</Version><Product>E10</Product></VersionObject>");
+            Write(dir, versionFile, "<VersionObject><Version>" + version + "</Version><Product>E10</Product></VersionObject>");
             return dir;
         }
 
@@ -134,12 +140,12 @@ namespace UpdatePatch.Tests
         }
 
         /// <summary>
-        /// Types the address and the Client folder into step 2 and clicks its check button.
+        /// Types the address and the item's folder into step 2 and clicks its check button.
         /// </summary>
-        internal static void RunCheck(VersionCheckControl check, string address, string folder)
+        internal static void RunCheck(VersionCheckControl check, string address, string folder, string item = "Client")
         {
             Field<TextBox>(check, "licenseUriTextBox").Text = address;
-            Field<Dictionary<string, CheckSet>>(check, "_dictSets")["Client"].DestPath.Text = folder;
+            Field<Dictionary<string, CheckSet>>(check, "_dictSets")[item].DestPath.Text = folder;
             Field<Button>(check, "validButton").PerformClick();
         }
     }

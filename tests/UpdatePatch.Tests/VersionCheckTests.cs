@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -66,11 +67,35 @@ namespace UpdatePatch.Tests
         [Fact]
         public void FailedCheckOffersTheRepairThatMovesTheYEntries()
         {
-            PatchEntity patch = TestPatch.Open(TestPatch.PatchXml("2.0.1.5", "", "Client"));
             string target = TestPatch.Target("2.0.1.4");
             string folder = Path.Combine(target, "bin/Customization/BusinessObjects/ProgramInfoContainerElement");
-            string main = TestPatch.Write(folder, "ProgramInfoContainer.dcxml", "<ProgramInfoContainer><ProgramInfos><ProgramInfo><TypeKey>Y01</TypeKey></ProgramInfo><ProgramInfo><TypeKey>A01</TypeKey></ProgramInfo></ProgramInfos></ProgramInfoContainer>");
+            string main = TestPatch.Write(folder, "ProgramInfoContainer.dcxml", Container);
             string cht = TestPatch.Write(folder, "zh-CHT/ProgramInfoContainer.CHT.dcxml", "<ProgramInfoContainer><ProgramInfos><ProgramInfo Oid=\"Y01\"><Name>y</Name></ProgramInfo><ProgramInfo Oid=\"A01\" /></ProgramInfos></ProgramInfoContainer>");
+
+            Assert.Equal(new[] { "修复成功!" }, Repair(target));
+            Assert.DoesNotContain("Y01", File.ReadAllText(main));
+            Assert.Contains("A01", File.ReadAllText(main));
+            Assert.Contains("<TypeKey>Y01</TypeKey>", File.ReadAllText(Path.Combine(folder, "Y.ProgramInfoContainer.dcxml")));
+            Assert.DoesNotContain("Y01", File.ReadAllText(cht));
+            Assert.Contains("Oid=\"Y01\"", File.ReadAllText(Path.Combine(folder, "zh-CHT/Y.ProgramInfoContainer.CHT.dcxml")));
+
+            // The Y file cannot be written: the entries stay where they were.
+            target = TestPatch.Target("2.0.1.4");
+            main = TestPatch.Write(Path.Combine(target, "bin/Customization/BusinessObjects/ProgramInfoContainerElement"), "ProgramInfoContainer.dcxml", Container);
+            Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(main), "Y.ProgramInfoContainer.dcxml"));
+
+            Assert.StartsWith("修复失败", Repair(target).Single());
+            Assert.Contains("Y01", File.ReadAllText(main));
+        }
+
+        private const string Container = "<ProgramInfoContainer><ProgramInfos><ProgramInfo><TypeKey>Y01</TypeKey></ProgramInfo><ProgramInfo><TypeKey>A01</TypeKey></ProgramInfo></ProgramInfos></ProgramInfoContainer>";
+
+        /// <summary>
+        /// Fails the check of the target (no address), then clicks the repair button it offers.
+        /// </summary>
+        private static List<string> Repair(string target)
+        {
+            PatchEntity patch = TestPatch.Open(TestPatch.PatchXml("2.0.1.5", "", "Client"));
             List<string> messages = new List<string>();
             using (UpdateForm form = new UpdateForm(patch, Utilities.UpdateInfo))
             using (TestPatch.AnswerMessageBoxes(messages))
@@ -83,13 +108,7 @@ namespace UpdatePatch.Tests
                 Assert.True(repair.Visible && repair.Enabled);
                 repair.PerformClick();
             }
-
-            Assert.Equal(new[] { "修复成功!" }, messages);
-            Assert.DoesNotContain("Y01", File.ReadAllText(main));
-            Assert.Contains("A01", File.ReadAllText(main));
-            Assert.Contains("<TypeKey>Y01</TypeKey>", File.ReadAllText(Path.Combine(folder, "Y.ProgramInfoContainer.dcxml")));
-            Assert.DoesNotContain("Y01", File.ReadAllText(cht));
-            Assert.Contains("Oid=\"Y01\"", File.ReadAllText(Path.Combine(folder, "zh-CHT/Y.ProgramInfoContainer.CHT.dcxml")));
+            return messages;
         }
 
         private static VersionEntity Version(string version, string daily, string typekey, string platform)
