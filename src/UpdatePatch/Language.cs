@@ -13,16 +13,16 @@ namespace UpdatePatch
         /// <summary>
         /// Backing field. Only the static constructor assigns it, through the private setter.
         /// </summary>
-        private static System.Resources.ResourceManager dl;
+        private static System.Resources.ResourceManager resourceManager;
         internal static System.Resources.ResourceManager ResourceManager
         {
             get
             {
-                return UpdatePatch.Language.dl;
+                return UpdatePatch.Language.resourceManager;
             }
             private set
             {
-                UpdatePatch.Language.dl = value;
+                UpdatePatch.Language.resourceManager = value;
             }
         }
         /// <summary>
