@@ -1018,7 +1018,7 @@ namespace UpdatePatch
             _zipException = null;
             // The progress and completion handlers let a cancel stop extraction. The failure
             // handler stops at the first file that cannot be extracted.
-            FastZip fastZip = new FastZip(new FastZipEvents() { Progress = new ProgressHandler(this.ProgressHandler1), CompletedFile = new CompletedFileHandler(this.CompletedFileHandler1), FileFailure = new FileFailureHandler(this.FileFailureHandler1) });
+            FastZip fastZip = new FastZip(new FastZipEvents() { Progress = new ProgressHandler(this.ZipProgressHandler), CompletedFile = new CompletedFileHandler(this.ZipCompletedFileHandler), FileFailure = new FileFailureHandler(this.ZipFileFailureHandler) });
             fastZip.CreateEmptyDirectories = true;
             // Every entry is extracted, overwriting files that are already there, with the
             // archive's file times restored.
@@ -1033,7 +1033,7 @@ namespace UpdatePatch
             return isSuccessful;
         }
 
-        private void ProgressHandler1(object sender, ICSharpCode.SharpZipLib.Core.ProgressEventArgs e)
+        private void ZipProgressHandler(object sender, ICSharpCode.SharpZipLib.Core.ProgressEventArgs e)
         {
             System.Windows.Forms.Application.DoEvents();
             if (this.IsStop)
@@ -1044,7 +1044,7 @@ namespace UpdatePatch
             this.Invoke(_displayCopyMessage, string.Format(Language.PickupTitleMsg + "：{0}...", e.Name), (int)e.Processed, (int)e.Target);
         }
 
-        private void CompletedFileHandler1(System.Object sender, ICSharpCode.SharpZipLib.Core.ScanEventArgs e)
+        private void ZipCompletedFileHandler(System.Object sender, ICSharpCode.SharpZipLib.Core.ScanEventArgs e)
         {
             System.Windows.Forms.Application.DoEvents();
             if (this.IsStop)
@@ -1053,7 +1053,7 @@ namespace UpdatePatch
             }
         }
 
-        private void FileFailureHandler1(System.Object sender, ICSharpCode.SharpZipLib.Core.ScanFailureEventArgs e)
+        private void ZipFileFailureHandler(System.Object sender, ICSharpCode.SharpZipLib.Core.ScanFailureEventArgs e)
         {
             System.Windows.Forms.Application.DoEvents();
             // Stops at the first failure and records it, because ShowPickupForm treats a non-null

@@ -357,7 +357,7 @@ namespace UpdatePatch
         {
             bool result = false;
             FastZipEvents events = new FastZipEvents();
-            events.CompletedFile = CompletedFileHandler1;
+            events.CompletedFile = ZipCompletedFileHandler;
             FastZip fastZip = new FastZip(events);
             fastZip.CreateEmptyDirectories = false;
             // The filter is a regular expression, so "Patch.XML" also matches any name containing
@@ -378,7 +378,7 @@ namespace UpdatePatch
         {
             bool result = false;
             FastZipEvents events = new FastZipEvents();
-            events.CompletedFile = CompletedFileHandler1;
+            events.CompletedFile = ZipCompletedFileHandler;
             FastZip fastZip = new FastZip(events);
             fastZip.CreateEmptyDirectories = true;
             // Existing files are always overwritten and the final argument restores file dates
@@ -400,8 +400,8 @@ namespace UpdatePatch
             bool result = false;
             ZipFile zipObject = new ZipFile(zipFile);
             FastZipEvents events = new FastZipEvents();
-            events.Progress = ProgressHandler1;
-            events.CompletedFile = CompletedFileHandler1;
+            events.Progress = ZipProgressHandler;
+            events.CompletedFile = ZipCompletedFileHandler;
             FastZip fastZip = new FastZip(events);
             fastZip.CreateEmptyDirectories = true;
             fastZip.ExtractZip(zipFile, targetDir, FastZip.Overwrite.Always, null, null, folderFilter, true);
@@ -418,8 +418,8 @@ namespace UpdatePatch
         {
             bool result = false;
             FastZipEvents events = new FastZipEvents();
-            events.Progress = ProgressHandler1;
-            events.CompletedFile = CompletedFileHandler1;
+            events.Progress = ZipProgressHandler;
+            events.CompletedFile = ZipCompletedFileHandler;
             FastZip fastZip = new FastZip(events);
             fastZip.CreateEmptyDirectories = false;
             fastZip.ExtractZip(PatchFile, PatchDataPath, "DeployServer");
@@ -435,7 +435,7 @@ namespace UpdatePatch
         {
             bool result = false;
             FastZipEvents events = new FastZipEvents();
-            events.CompletedFile = CompletedFileHandler1;
+            events.CompletedFile = ZipCompletedFileHandler;
             FastZip fastZip = new FastZip(events);
             fastZip.CreateEmptyDirectories = false;
             fastZip.ExtractZip(PatchFile, PatchDataPath, fileName);
@@ -451,8 +451,8 @@ namespace UpdatePatch
         {
             bool result = false;
             FastZipEvents events = new FastZipEvents();
-            events.Progress = ProgressHandler1;
-            events.CompletedFile = CompletedFileHandler1;
+            events.Progress = ZipProgressHandler;
+            events.CompletedFile = ZipCompletedFileHandler;
             FastZip fastZip = new FastZip(events);
             fastZip.CreateEmptyDirectories = true;
             // An empty filter extracts everything. The archive is deleted afterwards, so only one
@@ -471,7 +471,7 @@ namespace UpdatePatch
         /// </summary>
         /// <param name="sender">Sender.</param>
         /// <param name="e">Param ProgressEventArgs.</param>
-        private static void ProgressHandler1(object sender, ICSharpCode.SharpZipLib.Core.ProgressEventArgs e)
+        private static void ZipProgressHandler(object sender, ICSharpCode.SharpZipLib.Core.ProgressEventArgs e)
         {
             // Pumps the message loop during extraction so the window stays responsive on the UI
             // thread.
@@ -483,7 +483,7 @@ namespace UpdatePatch
         /// </summary>
         /// <param name="sender">Sender.</param>
         /// <param name="e">Param ScanEventArgs.</param>
-        private static void CompletedFileHandler1(object sender, ScanEventArgs e)
+        private static void ZipCompletedFileHandler(object sender, ScanEventArgs e)
         {
             Application.DoEvents();
         }
