@@ -173,12 +173,12 @@ namespace PatchPackage
         /// <returns></returns>
         private LicenseOperator CallWebService(LicenseOperator request)
         {
-            string Url1 = this.Url;
-            if (String.IsNullOrEmpty(Url1)==true)
+            string url = this.Url;
+            if (String.IsNullOrEmpty(url)==true)
             {
                 throw new ArgumentException("没有找到授权的websercice地址，请咨询相关人员。");
             }
-            Url1 += "LicenseOperator?wsdl";
+            url += "LicenseOperator?wsdl";
 
             System.ServiceModel.BasicHttpBinding basicHttpBinding = new System.ServiceModel.BasicHttpBinding();
             basicHttpBinding.Name = "BasicHttpBinding_ILicenseOperatorService";
@@ -209,22 +209,22 @@ namespace PatchPackage
             basicHttpBinding.Security.Transport.Realm = "";
             basicHttpBinding.Security.Message.ClientCredentialType = System.ServiceModel.BasicHttpMessageCredentialType.UserName;
             basicHttpBinding.Security.Message.AlgorithmSuite = System.ServiceModel.Security.SecurityAlgorithmSuite.Default;
-            System.Xml.Serialization.XmlSerializer objs = new System.Xml.Serialization.XmlSerializer(typeof(LicenseOperator));
-            System.ServiceModel.EndpointAddress address = new System.ServiceModel.EndpointAddress(Url1);
+            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(LicenseOperator));
+            System.ServiceModel.EndpointAddress address = new System.ServiceModel.EndpointAddress(url);
 
             LicenseOperatorServiceClient client = new LicenseOperatorServiceClient(basicHttpBinding, address);
             try
             {
                 StringBuilder sb = new StringBuilder();
                 System.IO.StringWriter writer = new System.IO.StringWriter(sb);
-                objs.Serialize(writer, request);
+                serializer.Serialize(writer, request);
                 writer.Close();
 
                 string result = client.LicenseOperator(sb.ToString());
                 System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(new System.IO.StringReader(result));
                 reader.XmlResolver = null;
                 reader.Read();
-                LicenseOperator responseInfo = objs.Deserialize(reader) as LicenseOperator;
+                LicenseOperator responseInfo = serializer.Deserialize(reader) as LicenseOperator;
 
                 return responseInfo;
             }
