@@ -336,7 +336,7 @@ namespace UpdatePatch
 
                 ILicenseService proxy = new LicenseService(url);
 
-                var info = proxy.GetCustomModuleTypeKeyMappingInfo();
+                proxy.GetCustomModuleTypeKeyMappingInfo();
                 isValid = true;
             }
             catch (Exception ex)

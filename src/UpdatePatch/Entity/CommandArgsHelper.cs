@@ -22,13 +22,11 @@ namespace UpdatePatch.Entity
             {
                 // An empty args array throws on args[0]; the catch below logs it and exits with
                 // code -1.
-                CommandArgs item;
                 foreach (var c in list)
                 {
                     if (c.CanProcess(args[0]))
                     {
-                        item = c;
-                        item.Apply(args);
+                        c.Apply(args);
                         break;
                     }
                 }
