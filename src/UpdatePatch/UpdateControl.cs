@@ -329,17 +329,17 @@ namespace UpdatePatch
             try
             {
                 string file = System.IO.Path.Combine(Utilities.PatchDataPath, @"@System\license.xml");
-                System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(typeof(PatchPackage.ProgramInfo));
-                PatchPackage.ProgramInfo it = null;
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(PatchPackage.ProgramInfo));
+                PatchPackage.ProgramInfo programInfo = null;
                 using (XmlTextReader reader = new XmlTextReader(file))
                 {
                     // Moves the reader onto its first node before the serializer takes over.
                     reader.Read();
-                    it = s.Deserialize(reader) as PatchPackage.ProgramInfo;
+                    programInfo = serializer.Deserialize(reader) as PatchPackage.ProgramInfo;
                     reader.Close();
                 }
                 PatchPackage.ILicenseService ls = new PatchPackage.LicenseService(this._updateInfo.LicenseUri);
-                PatchPackage.LicenseOperator op = ls.AccreditTypekey(it);
+                PatchPackage.LicenseOperator op = ls.AccreditTypekey(programInfo);
                 // Both Success and UpdateFailedOrPass count as accepted. Any other status is only
                 // reported and does not change the item results.
                 if (op.Status != RENLANEX.License.LicensingService.Models.ServiceStatus.Success && op.Status != RENLANEX.License.LicensingService.Models.ServiceStatus.UpdateFailedOrPass)
@@ -368,10 +368,10 @@ namespace UpdatePatch
             string destVerFile = string.Empty;
             // 新版服务文件升级预处理
             // 取出目标服务器的版本
-            string lasterAppPath = Utilities.GetLasterApplicationServerDir(destPath);
-            if (!string.IsNullOrEmpty(lasterAppPath))
+            string latestAppPath = Utilities.GetLasterApplicationServerDir(destPath);
+            if (!string.IsNullOrEmpty(latestAppPath))
             {
-                appPath = lasterAppPath;
+                appPath = latestAppPath;
             }
             destVerFile = Utilities.GetVersionFile(item.Item, item.DestinationPath, new Version(this._patchInfo.BaseVersion));
             // 复制文件
@@ -1075,10 +1075,10 @@ namespace UpdatePatch
         /// an empty result. Keys ignore case, so two entries for the same type key in different
         /// case throw.
         /// </summary>
-        internal static Dictionary<string, Version> GetTypekeyVersion(PatchItem set, PatchEntity pe)
+        internal static Dictionary<string, Version> GetTypekeyVersion(PatchItem item, PatchEntity pe)
         {
             Dictionary<string, Version> tkVers = new Dictionary<string, Version>(StringComparer.OrdinalIgnoreCase);
-            string file = Utilities.GetVersionFile(set.Item, set.DestinationPath, new Version(pe.BaseVersion));
+            string file = Utilities.GetVersionFile(item.Item, item.DestinationPath, new Version(pe.BaseVersion));
             if (!String.IsNullOrEmpty(file) && File.Exists(file))
             {
                 XmlDocument doc = new XmlDocument();
@@ -1116,7 +1116,7 @@ namespace UpdatePatch
                 return true;
             }
             
-            bool b = false;
+            bool isSkipped = false;
             if (pe.PatchType == PatchTypeEnum.SmallVersion)
             {
                 foreach (KeyValuePair<string, Version> kv in typeVersions)
@@ -1128,10 +1128,10 @@ namespace UpdatePatch
                         // against installed 2.0 is applied, while 1.5 against 1.5 is skipped.
                         Version pv = new Version(pe.PatchVersion);
                         if (pv.Major > 1)
-                            b = pv.CompareTo(kv.Value) < 0;
+                            isSkipped = pv.CompareTo(kv.Value) < 0;
                         else
-                            b = pv.CompareTo(kv.Value) <= 0;
-                        if (b)
+                            isSkipped = pv.CompareTo(kv.Value) <= 0;
+                        if (isSkipped)
                         {
                             isUpdate = false;
                         }
@@ -1141,10 +1141,10 @@ namespace UpdatePatch
                     {
                         Version pv = new Version(pe.PatchVersion);
                         if (pv.Major > 1)
-                            b = pv.CompareTo(kv.Value) < 0;
+                            isSkipped = pv.CompareTo(kv.Value) < 0;
                         else
-                            b = pv.CompareTo(kv.Value) <= 0;
-                        if (b)
+                            isSkipped = pv.CompareTo(kv.Value) <= 0;
+                        if (isSkipped)
                         {
                             isUpdate = false;
                         }

@@ -453,10 +453,10 @@ namespace UpdatePatch
             if (pe.PatchType == PatchTypeEnum.Platform)
             {
                 Version v = new Version(pe.BaseVersion);
-                string[] smallPatchAdviseItems = null;
+                string[] platformPatchAdviseItems = null;
                 if (v.Major < 2)
                 {
-                    smallPatchAdviseItems = new string[]{
+                    platformPatchAdviseItems = new string[]{
                          "client"
                             ,"server"
                             ,"webserver"
@@ -464,14 +464,14 @@ namespace UpdatePatch
                 }
                 else
                 {
-                    smallPatchAdviseItems = new string[]{
+                    platformPatchAdviseItems = new string[]{
                          "server"
                             ,"webserver"
                             ,"deployserver"
                     };
                 }
 
-                if (smallPatchAdviseItems.Contains(item.ToLower()))
+                if (platformPatchAdviseItems.Contains(item.ToLower()))
                 {
                     string versionXml = Utilities.GetVersionFile(item, destPath, v);
                     if (File.Exists(versionXml))
