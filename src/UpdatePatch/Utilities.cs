@@ -985,7 +985,7 @@ namespace UpdatePatch
                     // "C:\App2".
                     if (process.MainModule != null && mainModuleDir.StartsWith(dir.ToLower(), StringComparison.OrdinalIgnoreCase))
                     {
-                        bool isWindows = false;
+                        bool isWindowsService = false;
                         // A process hosting a Windows service is reported by service name and
                         // caption rather than by file, so callers can stop it as a service.
                         string wql = string.Format("SELECT * FROM Win32_Service WHERE ProcessId='{0}'", process.Id);
@@ -1003,7 +1003,7 @@ namespace UpdatePatch
                                 mainModuleDir = Path.GetDirectoryName(pathName).ToLower() + @"\";
                                 if (mainModuleDir.StartsWith(dir.ToLower(), StringComparison.OrdinalIgnoreCase))
                                 {
-                                    isWindows = true;
+                                    isWindowsService = true;
                                     // Only a service that is not "Stopped" is reported. One found
                                     // in the folder but stopped still marks the process as a
                                     // service, so it is not reported as a plain program either.
@@ -1019,7 +1019,7 @@ namespace UpdatePatch
                         collection.Dispose();
                         searcher.Dispose();
 
-                        if (!isWindows)
+                        if (!isWindowsService)
                         {
                             // 仅在升级Mars客户端时MARS启动器不要出现提示。
                             if (IsMarsCall)
